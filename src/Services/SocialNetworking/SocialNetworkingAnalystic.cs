@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using UnityEngine;
+using TelneDor.Core;
+using TelneDor.Services.Analystics;
+namespace TelneDor.Services.SocialNetworking{
+    public class SocialNetworkingAnalystic{
+        public static void SocialFriendsAcquired(int count, Networking networking = Networking.FB) {
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            dictionary.Add("Count", count.ToString());
+            LogEvnet("SocialFriendsAcquired", dictionary, networking);
+        }
+
+        public static void SocialInviteFriends(int number, Networking networking = Networking.FB) {
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            dictionary.Add("Number", number.ToString());
+            LogEvnet("SocialInvitedFriends", dictionary, networking);
+        }
+
+        public static void SocialInviteFriendsCancelled(Networking networking = Networking.FB) {
+            LogEvnet("SocialInviteFriendsCancelled", null, networking);
+        }
+
+        public static void SocialInviteFriendsError(string error, Networking networking = Networking.FB) {
+            Dictionary<string,object> dictionary = new Dictionary<string, object>();
+            dictionary.Add("error",error);
+            LogEvnet("SocialInviteFriendsError", dictionary,networking);
+        }
+
+        public static void SocialInviteFriendsStart(int count, Networking networking = Networking.FB) {
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            dictionary.Add("Count", count.ToString());
+            LogEvnet("SocialInviteFriendsStart", dictionary, networking);
+        }
+
+        public static void SocialFriendMenuEnter(Networking networking = Networking.FB) {
+            LogEvnet("SocialFriendMenuEnter",null,networking);
+        }
+        
+        public static void SocialLoginStart(Networking networking = Networking.FB) {
+            LogEvnet("SocialLoginStart",null,networking);
+        }
+
+        public static void SocialLoginSucceeded(string id, Networking networking = Networking.FB) {
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            dictionary.Add("SocialId", id);
+            LogEvnet("SocialLoginSucceeded", dictionary, networking);
+        }
+
+        public static void SocialLoginFailed(string reason, Networking networking = Networking.FB) {
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            dictionary.Add("Reason", reason);
+            LogEvnet("SocialLoginFailed", dictionary, networking);
+        }
+
+        public static void SocialLoginPopupDisplayed(Networking networking = Networking.FB) {
+            LogEvnet("SocialLoginPopupDisplayed", null, networking);
+        }
+        public static void SocialCollectedGift(string friendId, string giftType, Networking networking = Networking.FB)
+        {
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            dictionary.Add("friendId",friendId);
+            dictionary.Add("giftType",giftType);
+            LogEvnet("SocialCollectedGift",dictionary,networking);
+        }
+
+        public static void SocialRequestedGift(string friendId, string giftType, Networking networking = Networking.FB)
+        {
+             Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            dictionary.Add("friendId",friendId);
+            dictionary.Add("giftType",giftType);
+            LogEvnet("SocialRequestedGift",dictionary,networking);
+        }
+
+        public static void SocialSentGift(string friendId, string giftType,Networking networking = Networking.FB)
+        {
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            dictionary.Add("friendId",friendId);
+            dictionary.Add("giftType",giftType);
+            LogEvnet("SocialSentGift",dictionary,networking);
+        }
+
+        public static void SocialMenuEntered() {
+            LogEvnet("SocialMenuEntered",null);
+        }
+        private static void LogEvnet(string evt,Dictionary<string,object> dictionary = null,Networking networking = Networking.FB){
+            if (dictionary == null)
+            {
+                dictionary = new Dictionary<string, object>();
+            }
+            dictionary.Add("Networing",networking.ToString());
+            Singleton< AnalysticManager>.Instance.LogEvent(evt,dictionary,false);
+        }
+    }
+}
