@@ -43,7 +43,7 @@ namespace TelneDor.Core
 
 		return default;
 	}
-	public static SaveArray SaveDateTime(DateTime dateTime)
+	public static SaveArray SaveDateTime(this DateTime dateTime)
 	{
 		// Only UTC is accepted because loading always marks the result as UTC.
 		if (!(dateTime.Kind == DateTimeKind.Utc))

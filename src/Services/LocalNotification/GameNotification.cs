@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TelneDor.Services.LocalNotification.Util;
 
 namespace TelneDor.Services.LocalNotification
 {

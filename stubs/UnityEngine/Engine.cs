@@ -1,0 +1,222 @@
+// Stand-in of the Unity engine: its clocks, prefs, log, value types, assets and attributes, only as far as the scripts call them.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    /// <summary>The clocks advance only as Frames.Play plays frames.</summary>
+    public static class Time
+    {
+        public static float deltaTime { get; internal set; }
+        public static float time { get; internal set; }
+        public static float realtimeSinceStartup { get; internal set; }
+    }
+
+    /// <summary>A player, not the editor.</summary>
+    public static class Application
+    {
+        public static bool isPlaying { get { return true; } }
+        public static bool isEditor { get { return false; } }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Console.WriteLine(message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Console.WriteLine("Warning: " + message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.Error.WriteLine("Error: " + message);
+        }
+    }
+
+    /// <summary>Kept in memory for the life of the process.</summary>
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public static string GetString(string key, string defaultValue = "")
+        {
+            object value;
+            return values.TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
+        }
+
+        public static void SetString(string key, string value)
+        {
+            values[key] = value;
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            object value;
+            return values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
+        }
+
+        public static void SetInt(string key, int value)
+        {
+            values[key] = value;
+        }
+
+        public static void Save()
+        {
+        }
+    }
+
+    public class UnityException : Exception
+    {
+        public UnityException(string message) : base(message)
+        {
+        }
+    }
+
+    public struct Vector3
+    {
+        public float x;
+        public float y;
+        public float z;
+
+        public Vector3(float x, float y, float z)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+        }
+
+        public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
+    }
+
+    public struct Quaternion
+    {
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+    }
+
+    public struct Hash128
+    {
+        string _hash;
+
+        public static Hash128 Parse(string hashString)
+        {
+            return new Hash128 { _hash = hashString.ToLowerInvariant() };
+        }
+
+        public override string ToString()
+        {
+            return _hash;
+        }
+    }
+
+    public class Texture2D : Object
+    {
+        public int width { get; private set; }
+        public int height { get; private set; }
+
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length { get; private set; }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SerializeField : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class HideInInspector : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    public abstract class PropertyAttribute : Attribute
+    {
+    }
+
+    public class HeaderAttribute : PropertyAttribute
+    {
+        public readonly string header;
+
+        public HeaderAttribute(string header)
+        {
+            this.header = header;
+        }
+    }
+
+    public class TooltipAttribute : PropertyAttribute
+    {
+        public readonly string tooltip;
+
+        public TooltipAttribute(string tooltip)
+        {
+            this.tooltip = tooltip;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class HelpURLAttribute : Attribute
+    {
+        public HelpURLAttribute(string url)
+        {
+            URL = url;
+        }
+
+        public string URL { get; private set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public class ContextMenu : Attribute
+    {
+        public readonly string menuItem;
+
+        public ContextMenu(string itemName)
+        {
+            menuItem = itemName;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class CreateAssetMenuAttribute : Attribute
+    {
+        public string menuName { get; set; }
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public class UnityEvent
+    {
+        readonly List<UnityAction> _listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call)
+        {
+            _listeners.Add(call);
+        }
+
+        public void Invoke()
+        {
+            foreach (var listener in _listeners.ToArray()) listener();
+        }
+    }
+}
