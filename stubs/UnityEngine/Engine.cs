@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine: its clocks, prefs, log, value types, assets and attributes, only as far as the scripts call them.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -17,6 +18,25 @@ namespace UnityEngine
     {
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
+
+        /// <summary>A folder beside the running program that outlives the run.</summary>
+        public static string persistentDataPath
+        {
+            get { return Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "persistent")).FullName; }
+        }
+    }
+
+    /// <summary>An asset is a JSON file in a Resources folder beside the running program, laid over a new instance.</summary>
+    public static class Resources
+    {
+        public static T Load<T>(string path) where T : Object
+        {
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+            if (!File.Exists(file)) return null;
+            var asset = (T)Activator.CreateInstance(typeof(T), true);
+            JsonUtility.FromJsonOverwrite(File.ReadAllText(file), asset);
+            return asset;
+        }
     }
 
     public static class Debug
