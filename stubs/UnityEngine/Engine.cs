@@ -157,6 +157,24 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Plays its clip from Play() until the clip's length of game time has passed.</summary>
+    public class AudioSource : Component
+    {
+        float? _startedAt;
+
+        public AudioClip clip { get; set; }
+
+        public bool isPlaying
+        {
+            get { return _startedAt != null && clip != null && Time.time < _startedAt + clip.length; }
+        }
+
+        public void Play()
+        {
+            _startedAt = Time.time;
+        }
+    }
+
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute
     {
