@@ -68,10 +68,17 @@ namespace TelneDor.Tests
             FB.LogOut();
         }
 
+        /// <summary>The SDK answers on the next frame; a few frames let each answer's follow-up queries finish.</summary>
+        static void Settle()
+        {
+            Frames.Play(5);
+        }
+
         bool Login()
         {
             var result = false;
             _facebook.Login(ok => result = ok);
+            Settle();
             return result;
         }
 
@@ -83,7 +90,7 @@ namespace TelneDor.Tests
             _facebook.SessionStateChanged += () => sessionChanges++;
             _facebook.FriendListChanged += () => friendListChanges++;
             _facebook.UserChanged += user => changedUsers.Add(user.Id);
-            Frames.Play();
+            Settle();
             Assert.True(_facebook.IsInitialized);
             Assert.False(_facebook.IsLoggedIn);
 
@@ -109,15 +116,17 @@ namespace TelneDor.Tests
         [Fact]
         public void ResourceReachesTheFriendsRequestsAndIsDeletedAndInvitesReturnThePickedIds()
         {
-            Frames.Play();
+            Settle();
             Login();
             var sent = false;
             _facebook.SendResource("2", "A gift", "Here are 2 diamonds", RequestType.SentDiamonds, ok => sent = ok);
+            Settle();
             Assert.True(sent);
 
             _graph.InvitePicks.AddRange(new[] { "3", "4" });
             List<string> invited = null;
             _facebook.InviteFriends(new[] { "3" }, ids => invited = ids);
+            Settle();
             Assert.Equal(new[] { "4" }, invited);
             Assert.Equal("1", _logger.Last("SocialInvitedFriends")["Number"]);
 
@@ -126,13 +135,16 @@ namespace TelneDor.Tests
             Login();
             List<object> requests = null;
             _facebook.GetRequest(rows => requests = rows);
+            Settle();
             var request = (Dictionary<string, object>)Assert.Single(requests);
             Assert.Equal("\"SentDiamonds\"", request["data"]);
             Assert.Equal("Here are 2 diamonds", request["message"]);
             Assert.Equal("1", ((Dictionary<string, object>)request["from"])["id"]);
 
             _facebook.Delete((string)request["id"]);
+            Settle();
             _facebook.GetRequest(rows => requests = rows);
+            Settle();
             Assert.Empty(requests);
         }
 
@@ -141,7 +153,7 @@ namespace TelneDor.Tests
         {
             var silent = _scene.AddComponent<TestLogger>();
             silent.Available = false;
-            Frames.Play();
+            Settle();
             Login();
             Assert.Equal(new[] { "SocialLoginStart", "SocialLoginSucceeded", "SocialFriendsAcquired" }, _logger.Events.Select(e => e.Key));
             Assert.Equal("FB", _logger.Last("SocialLoginStart")["Networing"]);
@@ -155,7 +167,7 @@ namespace TelneDor.Tests
         [Fact]
         public void CancelledOrFailedLoginFailsAndAFailedQueryLeavesItsPartEmpty()
         {
-            Frames.Play();
+            Settle();
             _graph.LoginCancelled = true;
             Assert.False(Login());
             Assert.Equal("Cancelled", _logger.Last("SocialLoginFailed")["Reason"]);
@@ -177,7 +189,7 @@ namespace TelneDor.Tests
             bool? result = null;
             _facebook.Login(ok => result = ok);
             Assert.Null(result);
-            Frames.Play();
+            Settle();
             Assert.True(result);
             Assert.True(_facebook.IsLoggedIn);
         }
@@ -185,10 +197,11 @@ namespace TelneDor.Tests
         [Fact]
         public void SendToSomeoneOutsideTheGraphFails()
         {
-            Frames.Play();
+            Settle();
             Login();
             var sent = true;
             _facebook.SendResource("99", "A gift", "Here", RequestType.SentCoins, ok => sent = ok);
+            Settle();
             Assert.False(sent);
         }
     }

@@ -1,5 +1,6 @@
 // Stand-in of the Facebook SDK (Facebook.Unity). Facebook's sign-in and graph are not rebuilt: FB answers from the
-// small SocialGraph that a test or a program fills, at once, in the Graph API's JSON shapes.
+// small SocialGraph that a test or a program fills, in the Graph API's JSON shapes, on the next frame, as the SDK does.
+using System;
 using System.Collections.Generic;
 using Facebook.MiniJSON;
 using UnityEngine;
@@ -60,6 +61,26 @@ namespace Facebook.Unity
         public string UserId { get; internal set; }
     }
 
+    /// <summary>The SDK's object in the scene: it hands the answers back on the next frame.</summary>
+    class FacebookCallbacks : MonoBehaviour
+    {
+        static readonly List<Action> pending = new List<Action>();
+        static FacebookCallbacks _instance;
+
+        internal static void Later(Action callback)
+        {
+            if (_instance == null) _instance = new GameObject("FacebookCallbacks").AddComponent<FacebookCallbacks>();
+            pending.Add(callback);
+        }
+
+        void Update()
+        {
+            var due = pending.ToArray();
+            pending.Clear();
+            foreach (var callback in due) callback();
+        }
+    }
+
     public static class FB
     {
         /// <summary>The stand-in's own: the graph it answers from.</summary>
@@ -74,8 +95,11 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete = null)
         {
-            IsInitialized = true;
-            if (onInitComplete != null) onInitComplete();
+            FacebookCallbacks.Later(() =>
+            {
+                IsInitialized = true;
+                if (onInitComplete != null) onInitComplete();
+            });
         }
 
         public static void ActivateApp()
@@ -84,8 +108,11 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            var result = Graph.LogIn(permissions);
-            if (callback != null) callback(result);
+            FacebookCallbacks.Later(() =>
+            {
+                var result = Graph.LogIn(permissions);
+                if (callback != null) callback(result);
+            });
         }
 
         public static void LogOut()
@@ -95,16 +122,22 @@ namespace Facebook.Unity
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
-            var result = Graph.Query(query, method);
-            if (callback != null) callback(result);
+            FacebookCallbacks.Later(() =>
+            {
+                var result = Graph.Query(query, method);
+                if (callback != null) callback(result);
+            });
         }
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null,
             IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "",
             FacebookDelegate<IAppRequestResult> callback = null)
         {
-            var result = Graph.AppRequest(message, to, excludeIds, data);
-            if (callback != null) callback(result);
+            FacebookCallbacks.Later(() =>
+            {
+                var result = Graph.AppRequest(message, to, excludeIds, data);
+                if (callback != null) callback(result);
+            });
         }
     }
 }

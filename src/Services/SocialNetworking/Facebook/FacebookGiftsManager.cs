@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using TelneDor.Core;
 using TelneDor.Services.Http;
+using TelneDor.Util;
 
 namespace TelneDor.Services.SocialNetworking.Facebook
 {
@@ -394,7 +395,7 @@ namespace TelneDor.Services.SocialNetworking.Facebook
                         // are stripped before parsing it as an enum name.
                         rawData = rawData.Replace("\"", string.Empty);
                         var request = new Request();
-                        request.requesType = (RequestType)Enum.Parse(typeof(RequestType), rawData);
+                        request.requesType = (SocialNetworking.RequestType)Enum.Parse(typeof(SocialNetworking.RequestType), rawData);
                         request.Id = dict.FetchString("id");
                         request.message = dict.FetchString("message");
                         var createTime = dict.FetchString("created_time");
@@ -652,17 +653,17 @@ namespace TelneDor.Services.SocialNetworking.Facebook
             // If the type is not a Sent type, the Gift is returned with its default values.
             switch (request.requesType)
             {
-                case RequestType.SentEnergy:
+                case SocialNetworking.RequestType.SentEnergy:
                     gift.Count = GetConfig().EnergyGiftCount;
                     gift.GiftType = GiftType.Energy;
                     break;
 
-                case RequestType.SentCoins:
+                case SocialNetworking.RequestType.SentCoins:
                     gift.GiftType = GiftType.SoftCurrency;
                     gift.Count = GetConfig().SoftCurrencyGiftCount;
                     break;
 
-                case RequestType.SentDiamonds:
+                case SocialNetworking.RequestType.SentDiamonds:
                     gift.Count = GetConfig().HardCurrencyGiftCount;
                     gift.GiftType = GiftType.HardCurrency;
                     break;
