@@ -41,7 +41,7 @@ namespace TelneDor.Tests
 
     public class FacebookTests : IDisposable
     {
-        readonly SocialGraph _graph = FB.Graph = new SocialGraph();
+        readonly SocialGraph _graph = TestSetup.NewGraph();
         readonly GameObject _scene = new GameObject("Services");
         readonly TestLogger _logger;
         readonly FacebookManager _facebook;
@@ -50,13 +50,6 @@ namespace TelneDor.Tests
         {
             TestServers.NewRun();
             FB.LogOut();
-            _graph.AddUser("1", "First", "Last", "first@example.com");
-            _graph.AddUser("2", "Ann", "Lee", "ann@example.com");
-            _graph.AddUser("3", "Bob", "Ray", "bob@example.com");
-            _graph.AddUser("4", "Cat", "Poe", "cat@example.com");
-            _graph.MakeFriends("1", "2");
-            _graph.MakeFriends("1", "3");
-            _graph.DeviceUserId = "1";
             _logger = _scene.AddComponent<TestLogger>();
             _scene.AddComponent<AnalysticManager>();
             _facebook = _scene.AddComponent<FacebookManager>();

@@ -15,7 +15,7 @@ namespace TelneDor.Tests
 {
     public class GiftTests : IDisposable
     {
-        readonly SocialGraph _graph = FB.Graph = new SocialGraph();
+        readonly SocialGraph _graph = TestSetup.NewGraph();
         readonly PushServer _push = new PushServer("push-user", "push-pass");
         readonly GameObject _scene = new GameObject("Services");
         readonly FacebookManager _facebook;
@@ -27,17 +27,10 @@ namespace TelneDor.Tests
             RemoteConfigUploader.Upload("FacebookGifts", "{\"DailyGifts\":2,\"DailyRequest\":2,\"ReferralGift\":10}");
             TestServers.NewRun();
             FB.LogOut();
-            _graph.AddUser("1", "First", "Last", "first@example.com");
-            _graph.AddUser("2", "Ann", "Lee", "ann@example.com");
-            _graph.AddUser("3", "Bob", "Ray", "bob@example.com");
-            _graph.AddUser("4", "Cat", "Poe", "cat@example.com");
-            _graph.MakeFriends("1", "2");
-            _graph.MakeFriends("1", "3");
             _graph.MakeFriends("2", "3");
             _scene.AddComponent<AnalysticManager>();
             JsonUtility.FromJsonOverwrite("{\"_pushServerURL\":\"" + _push.Url + "notifications\"}", _scene.AddComponent<HttpManager>());
             _facebook = _scene.AddComponent<FacebookManager>();
-            _gifts = _scene.AddComponent<FacebookGiftsManager>();
             LoginAs("1");
         }
 
@@ -57,11 +50,8 @@ namespace TelneDor.Tests
         void LoginAs(string id)
         {
             _facebook.Logout();
-            if (FB.Graph.DeviceUserId != null)
-            {
-                UnityEngine.Object.DestroyImmediate(_gifts);
-                _gifts = _scene.AddComponent<FacebookGiftsManager>();
-            }
+            UnityEngine.Object.DestroyImmediate(_gifts);
+            _gifts = _scene.AddComponent<FacebookGiftsManager>();
             _graph.DeviceUserId = id;
             _facebook.Login(ok => { });
             Settle();

@@ -1,5 +1,5 @@
-// Stand-in of an NTP server: answers each 48-byte request on a UDP port (123 unless given) with a time in the
-// transmit timestamp: its own clock's, unless the run sets another.
+// Stand-in of an NTP server: answers each 48-byte request on UDP port 123 of an address with a time in the transmit
+// timestamp: its own clock's, unless the run sets another.
 using System;
 using System.Buffers.Binary;
 using System.Net;
@@ -13,9 +13,9 @@ namespace StandIns
         static readonly DateTime Era = new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         readonly UdpClient _udp;
 
-        public NtpServer(IPAddress address, int port = 123)
+        public NtpServer(IPAddress address)
         {
-            _udp = new UdpClient(new IPEndPoint(address, port));
+            _udp = new UdpClient(new IPEndPoint(address, 123));
             Task.Run(Serve);
         }
 

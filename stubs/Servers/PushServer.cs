@@ -12,7 +12,7 @@ namespace StandIns
         readonly string _authorization;
         readonly List<string> _notifications = new List<string>();
 
-        public PushServer(string user, string password, int port = 0) : base(port)
+        public PushServer(string user, string password) : base(0)
         {
             _authorization = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
         }

@@ -114,10 +114,6 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
     }
 
     public struct Hash128
@@ -137,13 +133,8 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
-        public int width { get; private set; }
-        public int height { get; private set; }
-
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
     }
 
@@ -192,21 +183,15 @@ namespace UnityEngine
 
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
     public class TooltipAttribute : PropertyAttribute
     {
-        public readonly string tooltip;
-
         public TooltipAttribute(string tooltip)
         {
-            this.tooltip = tooltip;
         }
     }
 
@@ -215,20 +200,14 @@ namespace UnityEngine
     {
         public HelpURLAttribute(string url)
         {
-            URL = url;
         }
-
-        public string URL { get; private set; }
     }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class ContextMenu : Attribute
     {
-        public readonly string menuItem;
-
         public ContextMenu(string itemName)
         {
-            menuItem = itemName;
         }
     }
 
