@@ -104,6 +104,14 @@ namespace TelneDor.Tests
 
             _facebook.Logout();
             Assert.False(_facebook.IsLoggedIn);
+            Assert.Null(_facebook.LocalUser);
+            Assert.Empty(_facebook.Friends);
+            Assert.Equal(2, sessionChanges);
+
+            _graph.DeviceUserId = "2";
+            Assert.True(Login());
+            Assert.Equal("Ann Lee", _facebook.LocalUser.Name);
+            Assert.Equal(new[] { "1" }, _facebook.Friends.Select(f => f.Id));
         }
 
         [Fact]

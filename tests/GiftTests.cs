@@ -171,6 +171,8 @@ namespace TelneDor.Tests
             Assert.False(loaded.IsAvailableGift("3"));
             Assert.True(loaded.IsAvailableGift("9"));
             Assert.Equal(1, loaded.AvailablesGiftCount);
+            _facebook.Login(ok => { });
+            Settle();
             Assert.Equal(new[] { "3" }, loaded.ReferralsJoined);
         }
 

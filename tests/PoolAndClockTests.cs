@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Net;
+using System.Threading;
 using StandIns;
 using TelneDor.Core.Ntp;
 using TelneDor.Core.Pool;
@@ -63,6 +65,26 @@ namespace TelneDor.Tests
                 server.Time = new DateTime(2016, 12, 31, 0, 0, 0, DateTimeKind.Utc);
                 clock.Ask(IPAddress.Loopback);
                 Assert.False(clock.Ready);
+            }
+        }
+
+        [Fact]
+        public void SyncWhoseHostCannotBeLookedUpWarnsAndStaysNotReady()
+        {
+            var text = new StringWriter();
+            var output = TextWriter.Synchronized(text);
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                var clock = new NtpClock();
+                clock.Sync();
+                Assert.True(SpinWait.SpinUntil(() => { lock (output) return text.ToString().Contains("Warning:"); }, TimeSpan.FromSeconds(60)));
+                Assert.False(clock.Ready);
+            }
+            finally
+            {
+                Console.SetOut(console);
             }
         }
     }

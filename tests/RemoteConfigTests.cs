@@ -1,7 +1,9 @@
 using System.IO;
 using StandIns;
+using TelneDor.Core;
 using TelneDor.Services;
 using TelneDor.Services.LocalNotification;
+using TelneDor.Services.SocialNetworking.Facebook;
 using UnityEngine;
 using Xunit;
 
@@ -42,12 +44,35 @@ namespace TelneDor.Tests
             var kept = Path.Combine(Application.persistentDataPath, RemoteConfigData.Data.ConfigFileName);
             Assert.DoesNotContain("Kept", File.ReadAllText(kept));
 
+            WhileTheServerIsDown(() => Assert.False(RemoteConfig.Get<NotificationsConfig>("Kept").enable));
+        }
+
+        [Fact]
+        public void KeptCopyUnderAnotherSecretCountsAsNoneAndTheGiftLimitsFallBack()
+        {
+            WhileTheServerIsDown(() =>
+            {
+                new SaveFile(RemoteConfigData.Data.ConfigFileName, Application.persistentDataPath)
+                    .Write("another-secret", "{\"FacebookGifts\":{\"DailyGifts\":9}}");
+                Assert.Null(RemoteConfig.Get<NotificationsConfig>("FacebookGifts"));
+
+                var scene = new GameObject("Services");
+                scene.AddComponent<FacebookManager>();
+                var gifts = scene.AddComponent<FacebookGiftsManager>();
+                JsonUtility.FromJsonOverwrite("{\"_dailyGifts\":3}", gifts);
+                Assert.Equal(3, gifts.DailyGifts);
+                UnityEngine.Object.DestroyImmediate(scene);
+            });
+        }
+
+        static void WhileTheServerIsDown(System.Action run)
+        {
             var port = new System.Uri(TestServers.Config.Url).Port;
             TestServers.Config.Dispose();
             try
             {
                 TestServers.NewRun();
-                Assert.False(RemoteConfig.Get<NotificationsConfig>("Kept").enable);
+                run();
             }
             finally
             {

@@ -54,7 +54,19 @@ namespace TelneDor.Services
             catch (Exception e)
             {
                 Debug.LogWarning("Fetch remote config error! " + e.Message);
-                return file.Exists ? file.Read(data.ConfigSecret) : string.Empty;
+                try
+                {
+                    var kept = file.Exists ? file.Read(data.ConfigSecret) : string.Empty;
+                    // Parsed here as well, so a damaged copy that still decrypts is refused too.
+                    if (kept.Length > 0) JsonNode.Parse(kept);
+                    return kept;
+                }
+                catch (Exception readError)
+                {
+                    // A kept copy that can't be read counts as no copy.
+                    Debug.LogWarning("Kept remote config unreadable! " + readError.Message);
+                    return string.Empty;
+                }
             }
         }
     }

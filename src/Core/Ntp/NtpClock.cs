@@ -30,21 +30,30 @@ namespace TelneDor.Core.Ntp
 		private void AcquireServer( Action<IPAddress> complete )
 		{
 			// Stays null when the lookup finds no address or throws. complete still receives the
-			// null.
+			// null. An exchange that throws in complete ends in the same warning.
 			IPAddress result = null;
 			m_lastSrv = ( m_lastSrv + 1 ) % srvs.Length;
 			try
 			{
 				Dns.BeginGetHostEntry(srvs[m_lastSrv], dnsResult =>
 				{
-					IPAddress[] dns = Dns.EndGetHostEntry(dnsResult).AddressList;
-					if ( dns != null && dns.Length > 0 ) { result = dns[0]; }
-					else
+					try
 					{
-						Debug.LogWarning("No NTP Server Found!");
-					}
+						IPAddress[] dns = Dns.EndGetHostEntry(dnsResult).AddressList;
+						if ( dns != null && dns.Length > 0 ) { result = dns[0]; }
+						else
+						{
+							Debug.LogWarning("No NTP Server Found!");
+						}
 
-					if ( complete != null ) { complete(result); }
+						if ( complete != null ) { complete(result); }
+					}
+					catch ( Exception e )
+					{
+						Debug.LogWarning("Exception ocurred acquiring ntp server :" + e.Message);
+						// Only a failed lookup hands on the null; a failed exchange is not run again.
+						if ( complete != null && result == null ) { complete(null); }
+					}
 				}, null);
 			}
 			catch ( Exception e )

@@ -507,6 +507,13 @@ namespace TelneDor.Services.SocialNetworking.Facebook
         public void Logout()
         {
             FB.LogOut();
+            // The session's data ends with it; callbacks still in flight see _localUser null.
+            _localUser = null;
+            _friends.Clear();
+            if (SessionStateChanged != null)
+            {
+                SessionStateChanged();
+            }
         }
 
         private void OnLoginSucceeded(ILoginResult loginResult, Action<bool> callback)
