@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using TelneDor.Core;
 using TelneDor.Core.AssetBundles;
@@ -100,6 +102,32 @@ namespace TelneDor.Tests
             Frames.Play(25);
             downloader.Cache();
             PlayUntil(() => downloader.IsCached);
+        }
+
+        static int Queued<T>(string field) where T : MonoBehaviour
+        {
+            var disposer = UnityEngine.Object.FindObjectOfType<T>();
+            return disposer == null ? 0 : ((ICollection)typeof(T).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(disposer)).Count;
+        }
+
+        [Fact]
+        public void RequestsAndLoadsThatTheirStateReplacedWithinAFrameAreStillDisposed()
+        {
+            var downloader = Downloader(Write("again-" + Guid.NewGuid().ToString("N"), 10));
+            downloader.Cache();
+            Assert.True(SpinWait.SpinUntil(() => downloader.IsCached, TimeSpan.FromSeconds(10)));
+            downloader.Uncache();
+            downloader.Cache();
+
+            var shared = Write("shared-" + Guid.NewGuid().ToString("N"), 10);
+            File.Delete(Path.Combine(_folder, shared.Name));
+            shared.Included = true;
+            var control = new Bundles(_manifest, new Uri(_folder).AbsoluteUri + "/");
+            var first = new CompositeBundleDownloader(control, new[] { shared });
+            Assert.True(SpinWait.SpinUntil(() => !first.Request() && first.downloadState.CurrentStatus == BundlesDownloadState.Status.ErrorDownloadFailed, TimeSpan.FromSeconds(10)));
+            new CompositeBundleDownloader(control, new[] { shared }).Request();
+
+            PlayUntil(() => Queued<UnityWebRequestDisposer>("_requestToDispose") == 0 && Queued<WWWDisposer>("_wwwsToDispose") == 0);
         }
     }
 }

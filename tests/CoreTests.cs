@@ -42,7 +42,10 @@ namespace TelneDor.Tests
         {
             new DateChangedDetector().ValidateDate();
             Assert.True(new DateChangedDetector().IsDateSameSinceLastValidation());
-            PlayerPrefs.SetString("AppDateTimeBoot", DateTime.UtcNow.AddHours(-1).ToString());
+            System.Threading.Thread.Sleep(TimeSpan.FromSeconds(11));
+            Assert.True(new DateChangedDetector().IsDateSameSinceLastValidation());
+            var validated = DateTime.Parse(PlayerPrefs.GetString("AppDateTimeBoot"));
+            PlayerPrefs.SetString("AppDateTimeBoot", validated.AddHours(-1).ToString());
             Assert.False(new DateChangedDetector().IsDateSameSinceLastValidation());
         }
 

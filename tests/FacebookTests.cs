@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Facebook.Unity;
+using TelneDor.Services;
 using TelneDor.Services.Analystics;
 using TelneDor.Services.Analystics.Interface;
 using TelneDor.Services.SocialNetworking.Facebook;
@@ -182,6 +183,25 @@ namespace TelneDor.Tests
             Assert.True(Login());
             Assert.Equal("First Last", _facebook.LocalUser.Name);
             Assert.Empty(_facebook.Friends);
+        }
+
+        [Fact]
+        public void IntegrationThatRemoteConfigDisablesStaysOffAfterAResume()
+        {
+            RemoteConfigUploader.Upload("Facebook", "{\"Enabled\":false}");
+            try
+            {
+                TestServers.NewRun();
+                Settle();
+                Frames.Pause(true);
+                Frames.Pause(false);
+                Settle();
+                Assert.False(_facebook.IsInitialized);
+            }
+            finally
+            {
+                RemoteConfigUploader.Upload("Facebook", "{\"Enabled\":true}");
+            }
         }
 
         [Fact]

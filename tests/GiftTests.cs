@@ -130,17 +130,18 @@ namespace TelneDor.Tests
         }
 
         [Fact]
-        public void DuplicateAskFromTheSameFriendIsDeletedNotStored()
+        public void DuplicateAskFromTheSameFriendIsDeletedNotStoredAndARowOfAnotherKindIsSkipped()
         {
             _facebook.SendResource("2", "Help me!", "Please give me coins", RequestType.AskForCoins, ok => { });
             _facebook.SendResource("2", "Help me!", "Please give me energy", RequestType.AskForEnergy, ok => { });
+            FB.AppRequest("Join my team", new[] { "2" }, data: "JoinTeam");
             Settle();
             LoginAs("2");
             Assert.Equal("Please give me coins", _gifts.Requests.Single().message);
             var rows = 0;
             _facebook.GetRequest(data => rows = data.Count);
             Settle();
-            Assert.Equal(1, rows);
+            Assert.Equal(2, rows);
         }
 
         [Fact]

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using StandIns;
 using TelneDor.Core.Ntp;
@@ -51,9 +53,9 @@ namespace TelneDor.Tests
         [Fact]
         public void ClockTakesTheServerTimeAndRefusesOneBefore2017()
         {
+            var clock = new Clock();
             using (var server = new NtpServer(IPAddress.Loopback))
             {
-                var clock = new Clock();
                 clock.Ask(IPAddress.Loopback);
                 Assert.True(clock.Ready);
                 Assert.True(Math.Abs((clock.ServerTime - DateTime.UtcNow).TotalSeconds) < 1);
@@ -66,6 +68,13 @@ namespace TelneDor.Tests
                 clock.Ask(IPAddress.Loopback);
                 Assert.False(clock.Ready);
             }
+
+            // With no server left to answer, each exchange throws and still closes its socket.
+            Func<int> openSockets = () => new DirectoryInfo("/proc/self/fd").GetFileSystemInfos().Count(fd => fd.LinkTarget != null && fd.LinkTarget.StartsWith("socket:"));
+            var before = openSockets();
+            for (var i = 0; i < 10; ++i)
+                Assert.ThrowsAny<SocketException>(() => clock.Ask(IPAddress.Loopback));
+            Assert.True(openSockets() - before < 5);
         }
 
         [Fact]

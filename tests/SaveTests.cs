@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using TelneDor.Core;
@@ -80,6 +81,15 @@ namespace TelneDor.Tests
             asset.Document = doc;
             Assert.Equal(3, asset.Document.Version);
             Assert.Equal(json, asset.Document.Root.ToJsonString());
+
+            // Null entries are left out of the binary, and what follows them reads back.
+            doc.Root["players"] = new SaveArray { null, "Ann" };
+            doc.Root["gone"] = null;
+            doc.Root["level"] = 4;
+            var loaded = SaveDocument.FormRawBytes(doc.ToRawBytes()).Root;
+            Assert.Equal("Ann", (string)((SaveArray)loaded["players"]).Single());
+            Assert.False(loaded.Has("gone"));
+            Assert.Equal(4, (int)loaded["level"]);
         }
 
         [Fact]
@@ -95,6 +105,7 @@ namespace TelneDor.Tests
         public void ValuesShowAsTextAndJson()
         {
             Assert.Equal("Ann", new SaveString(" Ann ").ToString());
+            Assert.Equal("", new SaveString(null).ToString());
             Assert.Equal("2.5", new SaveNumber(2.5).ToString());
             Assert.Equal("1", new SaveBool(true).ToString());
             var obj = new SaveObject { ["name"] = "Ann", ["level"] = 3, ["tags"] = new SaveArray { "a", false } };

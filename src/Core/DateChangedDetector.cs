@@ -31,7 +31,8 @@ namespace TelneDor.Core
 
         private DateTime GetUtcBootTime()
         {
-            return DateTime.UtcNow;
+            // Now less the time since the device started: it stays put until the clock is changed.
+            return DateTime.UtcNow - TimeSpan.FromMilliseconds(Environment.TickCount64);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine.Purchasing;
 
 namespace TelneDor.Core
@@ -44,7 +45,7 @@ namespace TelneDor.Core
 
         public void WriteBinary(BinaryWriter writer, KeyStore keyStore)
         {
-            writer.Write(_items.Count);
+            writer.Write(_items.Count(item => item is IBinarizable));
 
             foreach (var item in _items)
             {

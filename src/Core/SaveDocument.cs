@@ -144,6 +144,11 @@ namespace TelneDor.Core
             }
             catch (Exception)
             {
+                // A file that breaks off partway is as damaged as one whose check fails.
+                if (!isBackup)
+                {
+                    doc = LoadFromBinary(savePath + BackupExtension, encryptionKey);
+                }
             }
             return doc;
         }

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System;
+using System.Linq;
 using UnityEngine.Purchasing.MiniJSON;
 
 namespace TelneDor.Core
@@ -58,7 +59,7 @@ namespace TelneDor.Core
             {
                 WriteBinary(writer, new KeyStore());
                 stream.Flush();
-                val = Convert.ToBase64String(stream.GetBuffer());
+                val = Convert.ToBase64String(stream.ToArray());
             }
             return val;
         }
@@ -116,7 +117,7 @@ namespace TelneDor.Core
 
         public void WriteBinary(BinaryWriter writer, KeyStore keyStore)
         {
-            writer.Write(_items.Count);
+            writer.Write(_items.Count(item => item.Value is IBinarizable));
 
             foreach (var item in _items)
             {

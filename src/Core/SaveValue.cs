@@ -97,7 +97,7 @@ namespace TelneDor.Core
 		switch (GetSaveValueType())
 		{
 			case SaveValueType.String:
-				return ((SaveString)this).Value.Trim();
+				return (((SaveString)this).Value ?? string.Empty).Trim();
 			case SaveValueType.Number:
 				return ((SaveNumber)this).Value.ToString().Trim();
 			case SaveValueType.Bool:

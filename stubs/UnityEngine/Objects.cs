@@ -167,17 +167,24 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Sends OnApplicationPause to the active components, as Unity does when the app goes to the background and back.</summary>
+        public static void Pause(bool pause)
+        {
+            foreach (var behaviour in GameObject.live.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList())
+                Call(behaviour, "OnApplicationPause", pause);
+        }
+
         // Lifecycle methods are private in the scripts, so they are found by name, as Unity does.
-        internal static void Call(Object target, string method)
+        internal static void Call(Object target, string method, params object[] args)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic |
                                        BindingFlags.DeclaredOnly | BindingFlags.DoNotWrapExceptions;
             for (var type = target.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
             {
-                var found = type.GetMethod(method, flags, null, Type.EmptyTypes, null);
+                var found = type.GetMethod(method, flags, null, args.Select(arg => arg.GetType()).ToArray(), null);
                 if (found != null)
                 {
-                    found.Invoke(target, flags, null, null, null);
+                    found.Invoke(target, flags, null, args, null);
                     return;
                 }
             }

@@ -10,7 +10,7 @@ namespace TelneDor.Core.AssetBundles
     public class UnityWebRequestDisposer : MonoBehaviour
     {
         /// <summary>
-        /// A null state makes IsStateVaild false, so such a request stays queued.
+        /// A null state makes IsStateVaild false, so such a request is disposed at once.
         /// </summary>
         public class UnityWebRequestPair
         {
@@ -37,11 +37,11 @@ namespace TelneDor.Core.AssetBundles
 
         private void Update()
         {
-            // Backward loop so RemoveAt leaves unvisited indices intact. An entry not yet done, or
-            // whose state now holds another request, is checked again next frame.
+            // Backward loop so RemoveAt leaves unvisited indices intact. A request is disposed once
+            // done, or as soon as its state holds another one; the rest are checked next frame.
             for (var i = _requestToDispose.Count - 1; i >= 0; --i)
             {
-                if (_requestToDispose[i].request.isDone && _requestToDispose[i].IsStateVaild)
+                if (_requestToDispose[i].request.isDone || !_requestToDispose[i].IsStateVaild)
                 {
                     _requestToDispose[i].request.Dispose();
                     _requestToDispose.RemoveAt(i);

@@ -10,8 +10,8 @@ namespace TelneDor.Core.AssetBundles
     public class WWWDisposer : MonoBehaviour
     {
         /// <summary>
-        /// Ties a WWW to the state that owns it; the WWW is disposed only while that state still
-        /// refers to it.
+        /// Ties a WWW to the state that owns it; the WWW is disposed once done, or as soon as that
+        /// state no longer refers to it.
         /// </summary>
         private class WWWPair
         {
@@ -35,7 +35,7 @@ namespace TelneDor.Core.AssetBundles
             // Walks backward so RemoveAt does not shift entries still to be checked.
             for (var i = _wwwsToDispose.Count - 1; i >= 0; --i)
             {
-                if (_wwwsToDispose[i].www.isDone && _wwwsToDispose[i].IsStateVaild)
+                if (_wwwsToDispose[i].www.isDone || !_wwwsToDispose[i].IsStateVaild)
                 {
                     _wwwsToDispose[i].www.Dispose();
                     _wwwsToDispose.RemoveAt(i);

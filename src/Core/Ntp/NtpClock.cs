@@ -72,9 +72,16 @@ namespace TelneDor.Core.Ntp
 			var endPoint   = new IPEndPoint(address, m_port);
 			s.Connect(endPoint);
 			s.ReceiveTimeout = 3000;
-			s.Send(ntpData);
-			s.Receive(ntpData);
-			s.Close();
+			// A server that does not answer makes Receive throw; the socket is closed all the same.
+			try
+			{
+				s.Send(ntpData);
+				s.Receive(ntpData);
+			}
+			finally
+			{
+				s.Close();
+			}
 			// The transmit timestamp starts at byte 40. It holds whole seconds since 1900, then a
 			// 32-bit fraction, both big-endian.
 			ulong intPart  = BitConverter.ToUInt32(ntpData, m_offTime);

@@ -129,9 +129,9 @@ namespace TelneDor.Services.SocialNetworking.Facebook
 
         private void OnApplicationPause(bool pause)
         {
-            // Resuming retries init, so a start with the SDK disabled or not ready can still
-            // activate later.
-            if (!pause)
+            // Resuming retries init while the integration is enabled, so a start whose SDK was not
+            // ready, or that remote config had disabled then, can still activate later.
+            if (!pause && GetConfig().Enabled)
             {
                 InitAndActive();
             }
@@ -498,8 +498,10 @@ namespace TelneDor.Services.SocialNetworking.Facebook
                             }
                         });
                     }
-                    // This runs whether or not forcePermissions is set.
-                    OnLoginSucceeded(loginResult, callback);
+                    else
+                    {
+                        OnLoginSucceeded(loginResult, callback);
+                    }
                 }
             });
         }

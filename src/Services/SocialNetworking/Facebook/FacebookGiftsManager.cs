@@ -384,8 +384,7 @@ namespace TelneDor.Services.SocialNetworking.Facebook
                 // Process data.
                 var rows = data.Select(obj => obj as Dictionary<string, object>).ToList();
                 // Each row whose "data" field names a RequestType becomes a Request. Rows with no
-                // "data" are skipped, and a "data" value naming no RequestType makes Enum.Parse
-                // throw out of the whole callback.
+                // "data", or whose "data" names no RequestType, are skipped.
                 rows.ForEach(dict =>
                 {
                     var rawData = dict.ContainsKey("data") ? dict["data"] as string : null;
@@ -394,8 +393,11 @@ namespace TelneDor.Services.SocialNetworking.Facebook
                         // The payload may arrive JSON-quoted, as "\"AskForCoins\"", so the quotes
                         // are stripped before parsing it as an enum name.
                         rawData = rawData.Replace("\"", string.Empty);
+                        SocialNetworking.RequestType requesType;
+                        if (!Enum.TryParse(rawData, out requesType))
+                            return;
                         var request = new Request();
-                        request.requesType = (SocialNetworking.RequestType)Enum.Parse(typeof(SocialNetworking.RequestType), rawData);
+                        request.requesType = requesType;
                         request.Id = dict.FetchString("id");
                         request.message = dict.FetchString("message");
                         var createTime = dict.FetchString("created_time");
@@ -421,7 +423,7 @@ namespace TelneDor.Services.SocialNetworking.Facebook
                                 // Only one pending ask and one pending gift are kept per sender,
                                 // keyed by fromId. Later duplicates from the same friend are
                                 // deleted on the server instead of being stored.
-                                if (requests.ContainsKey(request.fromId))
+                                if (requests.ContainsKey(request.fromId) && requests[request.fromId].Id != request.Id)
                                 {
                                     facebook.Delete(request.Id);
                                 }
@@ -432,7 +434,7 @@ namespace TelneDor.Services.SocialNetworking.Facebook
                             }
                             else
                             {
-                                if (gifts.ContainsKey(request.fromId))
+                                if (gifts.ContainsKey(request.fromId) && gifts[request.fromId].Id != request.Id)
                                 {
                                     facebook.Delete(request.Id);
                                 }
@@ -740,7 +742,8 @@ namespace TelneDor.Services.SocialNetworking.Facebook
         [ContextMenu("Upload Config")]
         protected void UpdateConfig()
         {
-            var config = GetConfig();
+            // A copy, so the shared Default is left as it is.
+            var config = JsonUtility.FromJson<Config>(JsonUtility.ToJson(GetConfig()));
 
             // Overwrites the remote limits with the serialized values and keeps the other fields
             // as they currently are.
