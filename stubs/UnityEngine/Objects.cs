@@ -153,8 +153,7 @@ namespace UnityEngine
                 Time.deltaTime = deltaTime;
                 Time.time += deltaTime;
                 Time.realtimeSinceStartup += deltaTime;
-                var behaviours = GameObject.live.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
-                foreach (var behaviour in behaviours)
+                foreach (var behaviour in ActiveBehaviours())
                 {
                     if (!behaviour || !behaviour.gameObject.activeSelf) continue;
                     if (!behaviour.started)
@@ -170,8 +169,13 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationPause to the active components, as Unity does when the app goes to the background and back.</summary>
         public static void Pause(bool pause)
         {
-            foreach (var behaviour in GameObject.live.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList())
+            foreach (var behaviour in ActiveBehaviours())
                 Call(behaviour, "OnApplicationPause", pause);
+        }
+
+        static List<MonoBehaviour> ActiveBehaviours()
+        {
+            return GameObject.live.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
         }
 
         // Lifecycle methods are private in the scripts, so they are found by name, as Unity does.
