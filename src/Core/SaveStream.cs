@@ -8,12 +8,10 @@ namespace TelneDor.Core
 	/// </summary>
 	public class SaveStream : Stream
 {
-	// Fields
 	private Stream _decoratedStream;
 	private Crc32 _crc32;
 	private Rc4 _rc4;
 
-	// Constructors
 	public SaveStream(Stream stream, byte[] encryptionKey)
 	{
 		_decoratedStream = stream;
@@ -31,7 +29,6 @@ namespace TelneDor.Core
 		_crc32 = new Crc32();
 	}
 
-	// Properties
 	public uint Crc
 	{
 		get
@@ -79,7 +76,6 @@ namespace TelneDor.Core
 		}
 	}
 
-	// Methods
 	public override void Flush()
 	{
 		_decoratedStream.Flush();
@@ -143,20 +139,17 @@ namespace TelneDor.Core
 	{
 		base.Dispose(disposing);
 	}
-	// Nested Types
 	public class Crc32
 	{
-		// Fields
 		private static uint[] _table;
 		private uint _value;
-		public const uint DefaultSeed = 4294967295;
+		public const uint DefaultSeed = uint.MaxValue;
 
-		// Constructors
 		static Crc32()
 		{
 			// Builds the reflected CRC-32 lookup table, one entry per byte value, shifting each
 			// byte's bits least significant first.
-			uint polynomialReflected = 3988292384;
+			uint polynomialReflected = 0xEDB88320;
 			_table = new uint[256];
 
 			for (uint n = 0; n < _table.Length; ++n)
@@ -167,7 +160,7 @@ namespace TelneDor.Core
 				{
 					if ((c & 1) == 1)
 					{
-						c = (uint)((c >> 1) ^ polynomialReflected);
+						c = (c >> 1) ^ polynomialReflected;
 					}
 					else
 					{
@@ -179,7 +172,6 @@ namespace TelneDor.Core
 			}
 		}
 
-		// Properties
 		public uint Value
 		{
 			get
@@ -188,7 +180,6 @@ namespace TelneDor.Core
 			}
 		}
 
-		// Methods
 		public void Add(byte[] buffer, int offset, int count)
 		{
 			// Inverting before and after lets calls chain. Splitting the input across two Add
@@ -205,18 +196,15 @@ namespace TelneDor.Core
 	}
 	public class Rc4
 	{
-		// Fields
 		private byte[] _S;
 		private int _x;
 		private int _y;
 
-		// Constructors
 		public Rc4(byte[] key)
 		{
 			SetKey(key);
 		}
 
-		// Methods
 		public void SetKey(byte[] key)
 		{
 			// The key must be non-empty, or the modulo below divides by zero.

@@ -4,10 +4,8 @@ namespace TelneDor.Core
 {
 	public class SaveString : SaveValue, IBinarizable
 {
-	// Properties
 	public string Value { get; set; }
 
-	// Constructors
 	public SaveString()
 	{
 		Value = string.Empty;
@@ -17,7 +15,6 @@ namespace TelneDor.Core
 		Value = val;
 	}
 
-	// Methods
 	public override SaveValueType GetSaveValueType()
 	{
 		return SaveValueType.String;

@@ -5,7 +5,6 @@ namespace TelneDor.Core
 {
 	public static class SaveUtils
 {
-	// Methods
 	public static SaveArray SaveVector3(Vector3 vector)
 	{
 		return new SaveArray()
@@ -46,7 +45,7 @@ namespace TelneDor.Core
 	public static SaveArray SaveDateTime(this DateTime dateTime)
 	{
 		// Only UTC is accepted because loading always marks the result as UTC.
-		if (!(dateTime.Kind == DateTimeKind.Utc))
+		if (dateTime.Kind != DateTimeKind.Utc)
 		{
 			throw new InvalidTimeZoneException("DateTime Should be UTC");
 		}

@@ -10,17 +10,17 @@ namespace TelneDor.Core
 	/// </summary>
 	public static SaveValue Instantiate(int type)
 	{
-		switch (type)
+		switch ((SaveValueType)type)
 		{
-			case 1:
+			case SaveValueType.Object:
 				return new SaveObject();
-			case 2:
+			case SaveValueType.Array:
 				return new SaveArray();
-			case 3:
+			case SaveValueType.String:
 				return new SaveString();
-			case 4:
+			case SaveValueType.Number:
 				return new SaveNumber();
-			case 5:
+			case SaveValueType.Bool:
 				return new SaveBool();
 		}
 

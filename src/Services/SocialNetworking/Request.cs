@@ -34,7 +34,7 @@ namespace TelneDor.Services.SocialNetworking
         {
             get
             {
-                return requesType == RequestType.AskForCoins || requesType == default(RequestType) || requesType == RequestType.AskForEnergy;
+                return requesType == RequestType.AskForCoins || requesType == RequestType.AskForDiamonds || requesType == RequestType.AskForEnergy;
             }
         }
     }
