@@ -111,8 +111,8 @@ namespace TelneDor.Core
                 {
                     WriteBinary(writer);
                 }
-                var rawChesksum = encryptionKey != null ? BitConverter.ToUInt32(encryptionKey, 0) : 0;
-                checkSum = BitConverter.GetBytes(saveStream.Crc ^ rawChesksum);
+                var rawChecksum = encryptionKey != null ? BitConverter.ToUInt32(encryptionKey, 0) : 0;
+                checkSum = BitConverter.GetBytes(saveStream.Crc ^ rawChecksum);
             }
             stream.Seek(4, SeekOrigin.Begin);
             stream.Write(checkSum, 0, checkSum.Length);
@@ -157,10 +157,10 @@ namespace TelneDor.Core
         {
             var doc = new SaveDocument();
 
-            var binartTag = new byte[4];
-            stream.Read(binartTag, 0, 4);
+            var binaryTag = new byte[4];
+            stream.Read(binaryTag, 0, 4);
 
-            if (!binartTag.SequenceEqual(BinaryTag))
+            if (!binaryTag.SequenceEqual(BinaryTag))
             {
                 return null;
             }
@@ -187,9 +187,9 @@ namespace TelneDor.Core
                 return null;
             }
 
-            using (var saveZtream = new SaveStream(stream, encryptionKey))
+            using (var saveStream = new SaveStream(stream, encryptionKey))
             {
-                using (var reader = new BinaryReader(saveZtream))
+                using (var reader = new BinaryReader(saveStream))
                 {
                     doc.ReadBinary(reader);
                 }

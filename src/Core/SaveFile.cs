@@ -83,11 +83,11 @@ namespace TelneDor.Core
                 var bytes = new Rfc2898DeriveBytes(secret, salt);
                 cryptography.Key = bytes.GetBytes(32);
                 cryptography.IV = bytes.GetBytes(16);
-                var encryptor = cryptography.CreateDecryptor(cryptography.Key, cryptography.IV);
+                var decryptor = cryptography.CreateDecryptor(cryptography.Key, cryptography.IV);
 
                 using (Stream stream = File.OpenRead(FullPath))
                 {
-                    using (CryptoStream cryStream = new CryptoStream(stream, encryptor, CryptoStreamMode.Read))
+                    using (CryptoStream cryStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read))
                     {
                         using (StreamReader reader = new StreamReader(cryStream, Encoding.UTF8))
                         {
@@ -137,11 +137,11 @@ namespace TelneDor.Core
                 var keyBytes = new Rfc2898DeriveBytes(secret, salt);
                 cryptography.Key = keyBytes.GetBytes(32);
                 cryptography.IV = keyBytes.GetBytes(16);
-                var encryptor = cryptography.CreateDecryptor(cryptography.Key, cryptography.IV);
+                var decryptor = cryptography.CreateDecryptor(cryptography.Key, cryptography.IV);
 
                 using (Stream stream = new MemoryStream(bytes))
                 {
-                    using (CryptoStream cryStream = new CryptoStream(stream, encryptor, CryptoStreamMode.Read))
+                    using (CryptoStream cryStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read))
                     {
                         using (StreamReader reader = new StreamReader(cryStream, Encoding.UTF8))
                         {

@@ -20,9 +20,9 @@ namespace TelneDor.Core
 	/// </summary>
 	public static Vector3 LoadVector3(SaveValue saveValue)
 	{
-		if (saveValue is SaveArray savevalue)
+		if (saveValue is SaveArray saveArray)
 		{
-			return new Vector3((float)savevalue[0], (float)savevalue[1], (float)savevalue[2]);
+			return new Vector3((float)saveArray[0], (float)saveArray[1], (float)saveArray[2]);
 		}
 
 		return Vector3.zero;
@@ -69,10 +69,10 @@ namespace TelneDor.Core
 		{
 			return new DateTime((long)value, DateTimeKind.Utc);
 		}
-		else if (value is SaveArray savevalue)
+		else if (value is SaveArray saveArray)
 		{
-			return new DateTime((int)savevalue[0], (int)savevalue[1], (int)savevalue[2],
-				(int)savevalue[3], (int)savevalue[4], (int)savevalue[5], (int)savevalue[6], DateTimeKind.Utc);
+			return new DateTime((int)saveArray[0], (int)saveArray[1], (int)saveArray[2],
+				(int)saveArray[3], (int)saveArray[4], (int)saveArray[5], (int)saveArray[6], DateTimeKind.Utc);
 		}
 
 		return defaultDate;
@@ -94,11 +94,11 @@ namespace TelneDor.Core
 		{
 			return new TimeSpan((long)saveValue);
 		}
-		else if (saveValue is SaveArray savevalue)
+		else if (saveValue is SaveArray saveArray)
 		{
 			// Order is days, hours, minutes, seconds, milliseconds, as saved. Sub-millisecond
 			// ticks are lost.
-			return new TimeSpan((int)savevalue[0], (int)savevalue[1], (int)savevalue[2], (int)savevalue[3], (int)savevalue[4]);
+			return new TimeSpan((int)saveArray[0], (int)saveArray[1], (int)saveArray[2], (int)saveArray[3], (int)saveArray[4]);
 		}
 
 		return TimeSpan.Zero;

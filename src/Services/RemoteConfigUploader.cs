@@ -13,24 +13,24 @@ namespace TelneDor.Services{
 		{
             if (string.IsNullOrEmpty(key) || string.IsNullOrEmpty(json)) return;
 
-			Firebase.TokenGenerator gen3 = new Firebase.TokenGenerator(RemoteConfigData.Data.UploaderSecret);
-			string token2 = gen3.CreateToken(new Dictionary<string, object>() {
+			Firebase.TokenGenerator tokenGenerator = new Firebase.TokenGenerator(RemoteConfigData.Data.UploaderSecret);
+			string token = tokenGenerator.CreateToken(new Dictionary<string, object>() {
 				{ "uid", "config-admin" }
 			});
 			ServicePointManager.ServerCertificateValidationCallback = RemoteCertificateValidationCallback;
 
-			string url = RemoteConfigData.Data.UploaderServerURL + key + ".json?auth=" +token2;
+			string url = RemoteConfigData.Data.UploaderServerURL + key + ".json?auth=" +token;
 			UnityEngine.Debug.Log(RemoteConfigData.Data.UploaderServerURL + key + ".json");
 			HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
 
 			request.Method = "PUT";
 			request.ContentType = "application/json";
-			byte[] d = System.Text.Encoding.UTF8.GetBytes(json);
-			request.ContentLength = d.Length;
+			byte[] bytes = System.Text.Encoding.UTF8.GetBytes(json);
+			request.ContentLength = bytes.Length;
 			try {
 				using (Stream requestStream = request.GetRequestStream())
 				{
-					requestStream.Write(d, 0, d.Length);
+					requestStream.Write(bytes, 0, bytes.Length);
 				}
 
 				using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)

@@ -7,60 +7,60 @@ namespace TelneDor.Services.SocialNetworking{
         public static void SocialFriendsAcquired(int count, Networking networking = Networking.FB) {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             dictionary.Add("Count", count.ToString());
-            LogEvnet("SocialFriendsAcquired", dictionary, networking);
+            LogEvent("SocialFriendsAcquired", dictionary, networking);
         }
 
         public static void SocialInviteFriends(int number, Networking networking = Networking.FB) {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             dictionary.Add("Number", number.ToString());
-            LogEvnet("SocialInvitedFriends", dictionary, networking);
+            LogEvent("SocialInvitedFriends", dictionary, networking);
         }
 
         public static void SocialInviteFriendsCancelled(Networking networking = Networking.FB) {
-            LogEvnet("SocialInviteFriendsCancelled", null, networking);
+            LogEvent("SocialInviteFriendsCancelled", null, networking);
         }
 
         public static void SocialInviteFriendsError(string error, Networking networking = Networking.FB) {
             Dictionary<string,object> dictionary = new Dictionary<string, object>();
             dictionary.Add("error",error);
-            LogEvnet("SocialInviteFriendsError", dictionary,networking);
+            LogEvent("SocialInviteFriendsError", dictionary,networking);
         }
 
         public static void SocialInviteFriendsStart(int count, Networking networking = Networking.FB) {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             dictionary.Add("Count", count.ToString());
-            LogEvnet("SocialInviteFriendsStart", dictionary, networking);
+            LogEvent("SocialInviteFriendsStart", dictionary, networking);
         }
 
         public static void SocialFriendMenuEnter(Networking networking = Networking.FB) {
-            LogEvnet("SocialFriendMenuEnter",null,networking);
+            LogEvent("SocialFriendMenuEnter",null,networking);
         }
         
         public static void SocialLoginStart(Networking networking = Networking.FB) {
-            LogEvnet("SocialLoginStart",null,networking);
+            LogEvent("SocialLoginStart",null,networking);
         }
 
         public static void SocialLoginSucceeded(string id, Networking networking = Networking.FB) {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             dictionary.Add("SocialId", id);
-            LogEvnet("SocialLoginSucceeded", dictionary, networking);
+            LogEvent("SocialLoginSucceeded", dictionary, networking);
         }
 
         public static void SocialLoginFailed(string reason, Networking networking = Networking.FB) {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             dictionary.Add("Reason", reason);
-            LogEvnet("SocialLoginFailed", dictionary, networking);
+            LogEvent("SocialLoginFailed", dictionary, networking);
         }
 
         public static void SocialLoginPopupDisplayed(Networking networking = Networking.FB) {
-            LogEvnet("SocialLoginPopupDisplayed", null, networking);
+            LogEvent("SocialLoginPopupDisplayed", null, networking);
         }
         public static void SocialCollectedGift(string friendId, string giftType, Networking networking = Networking.FB)
         {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             dictionary.Add("friendId",friendId);
             dictionary.Add("giftType",giftType);
-            LogEvnet("SocialCollectedGift",dictionary,networking);
+            LogEvent("SocialCollectedGift",dictionary,networking);
         }
 
         public static void SocialRequestedGift(string friendId, string giftType, Networking networking = Networking.FB)
@@ -68,7 +68,7 @@ namespace TelneDor.Services.SocialNetworking{
              Dictionary<string, object> dictionary = new Dictionary<string, object>();
             dictionary.Add("friendId",friendId);
             dictionary.Add("giftType",giftType);
-            LogEvnet("SocialRequestedGift",dictionary,networking);
+            LogEvent("SocialRequestedGift",dictionary,networking);
         }
 
         public static void SocialSentGift(string friendId, string giftType,Networking networking = Networking.FB)
@@ -76,13 +76,13 @@ namespace TelneDor.Services.SocialNetworking{
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             dictionary.Add("friendId",friendId);
             dictionary.Add("giftType",giftType);
-            LogEvnet("SocialSentGift",dictionary,networking);
+            LogEvent("SocialSentGift",dictionary,networking);
         }
 
         public static void SocialMenuEntered() {
-            LogEvnet("SocialMenuEntered",null);
+            LogEvent("SocialMenuEntered",null);
         }
-        private static void LogEvnet(string evt,Dictionary<string,object> dictionary = null,Networking networking = Networking.FB){
+        private static void LogEvent(string evt,Dictionary<string,object> dictionary = null,Networking networking = Networking.FB){
             if (dictionary == null)
             {
                 dictionary = new Dictionary<string, object>();

@@ -92,10 +92,10 @@ namespace TelneDor.Services.SocialNetworking.Facebook
         {
             get
             {
-                var figConfig = GetConfig().ReferralGift;
+                var remoteValue = GetConfig().ReferralGift;
                 // A non-positive remote value, including the default of -1, falls back to the
                 // serialized field.
-                return figConfig > 0 ? figConfig : _referralGift;
+                return remoteValue > 0 ? remoteValue : _referralGift;
             }
         }
 
@@ -393,11 +393,11 @@ namespace TelneDor.Services.SocialNetworking.Facebook
                         // The payload may arrive JSON-quoted, as "\"AskForCoins\"", so the quotes
                         // are stripped before parsing it as an enum name.
                         rawData = rawData.Replace("\"", string.Empty);
-                        SocialNetworking.RequestType requesType;
-                        if (!Enum.TryParse(rawData, out requesType))
+                        SocialNetworking.RequestType requestType;
+                        if (!Enum.TryParse(rawData, out requestType))
                             return;
                         var request = new Request();
-                        request.requesType = requesType;
+                        request.requesType = requestType;
                         request.Id = dict.FetchString("id");
                         request.message = dict.FetchString("message");
                         var createTime = dict.FetchString("created_time");
@@ -449,16 +449,16 @@ namespace TelneDor.Services.SocialNetworking.Facebook
 
                 // This is a lazy query over rows and is re-evaluated for every claimed id tested
                 // below.
-                var reveivedRequestIds =
+                var receivedRequestIds =
                     rows.Select(
                         dict => !dict.ContainsKey("id") ? null : dict["id"] as string);
 
-                // Remove claimed requirests.
-                claimedRequestIds = claimedRequestIds.Where(id => reveivedRequestIds.Contains(id)).ToList();
+                // Remove claimed requests.
+                claimedRequestIds = claimedRequestIds.Where(id => receivedRequestIds.Contains(id)).ToList();
                 facebook.Delete(claimedRequestIds);
                 Debug.Log("Request:" + string.Join(", ", requests.Select(pair => pair.Key).ToArray()));
                 Debug.Log("Gifts: " + string.Join(", ", gifts.Select(pair => pair.Key).ToArray()));
-                Debug.Log("Ids: " + string.Join(", ", reveivedRequestIds.ToArray()));
+                Debug.Log("Ids: " + string.Join(", ", receivedRequestIds.ToArray()));
                 if (RequestsUpdated != null)
                 {
                     RequestsUpdated();
@@ -542,13 +542,13 @@ namespace TelneDor.Services.SocialNetworking.Facebook
             SendGift(facebookId, RequestType.SentCoins, "Here are 100 coins", succeeded);
         }
 
-        public void SendGift(string facebookId, RequestType requestType, string messsage, Action succeeded)
+        public void SendGift(string facebookId, RequestType requestType, string message, Action succeeded)
         {
             if (!IsAvailableGift(facebookId))
                 return;
             SocialNetworkingAnalystic.SocialSentGift(facebookId, requestType.ToString(), Networking.FB);
 
-            facebook.SendResource(facebookId, "A gift", messsage, requestType, (success) =>
+            facebook.SendResource(facebookId, "A gift", message, requestType, (success) =>
             {
                 if (!success)
                 {

@@ -653,13 +653,13 @@ namespace TelneDor.Services.SocialNetworking.Facebook
                     }
                 }
 
-                object out_result = null;
+                object data = null;
                 if (responseObject != null)
                 {
-                    responseObject.TryGetValue("data", out out_result);
+                    responseObject.TryGetValue("data", out data);
                 }
 
-                var arr = out_result as List<object>;
+                var arr = data as List<object>;
                 if (arr != null)
                 {
                     action(arr);
