@@ -6,13 +6,13 @@ namespace TelneDor.Core
     {
         public virtual void Awake()
         {
-            if (Singleton<T>.IsVaild)
+            if (IsVaild)
             {
                 throw new UnityException("Duplicated manager");
             }
 
-            Singleton<T>._instance = this as T;
-            Object.DontDestroyOnLoad(gameObject);
+            _instance = this as T;
+            DontDestroyOnLoad(gameObject);
         }
     }
 }

@@ -136,8 +136,7 @@ namespace TelneDor.Core
                     var result = LoadFromBinary(stream, encryptionKey);
                     if (result == null && !isBackup)
                     {
-                        doc = LoadFromBinary(savePath + BackupExtension, encryptionKey);
-                        return doc;
+                        return LoadFromBinary(savePath + BackupExtension, encryptionKey);
                     }
                     return result;
                 }
@@ -249,9 +248,8 @@ namespace TelneDor.Core
             {
                 using (var reader = new BinaryReader(stream))
                 {
-                    var result = new SaveDocument();
-                    result.ReadBinary(reader);
-                    doc = result;
+                    doc = new SaveDocument();
+                    doc.ReadBinary(reader);
                     reader.Close();
                 }
                 stream.Close();

@@ -110,7 +110,7 @@ namespace TelneDor.Core.AssetBundles
         public void SetReady(AssetBundle assetBundle)
         {
             AssetBundle = assetBundle;
-            LastError = BundlesState.Error.None;
+            LastError = Error.None;
             Touch();
         }
 

@@ -64,8 +64,7 @@ namespace TelneDor.Services.SocialNetworking.Facebook
         {
             get
             {
-                var config = GetConfig();
-                return config.Enabled;
+                return GetConfig().Enabled;
             }
         }
 
