@@ -32,12 +32,12 @@ namespace TelneDor.Services.Http
             request.Method = "POST";
             request.ContentType = "application/json";
             request.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials));
-            byte[] d = Encoding.UTF8.GetBytes(json);
-            request.ContentLength = d.Length;
+            byte[] bytes = Encoding.UTF8.GetBytes(json);
+            request.ContentLength = bytes.Length;
             try {
                 using (Stream requestStream = request.GetRequestStream())
                 {
-                    requestStream.Write(d, 0, d.Length);
+                    requestStream.Write(bytes, 0, bytes.Length);
                 }
 
                 using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
